@@ -401,6 +401,23 @@ namespace A2300
 
             // The handler runs on a thread-pool thread, not on the UI thread.
             serialPort.DataReceived += SerialPort_DataReceived;
+
+            // Mono never raises DataReceived, so there one background reader hands waiting bytes
+            // to the same handler, one call at a time, keeping the frames in order.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                new Thread(() =>
+                {
+                    while (!IsDisposed)
+                    {
+                        if (serialPort.IsOpen)
+                        {
+                            SerialPort_DataReceived(serialPort, null);
+                        }
+                        Thread.Sleep(10);
+                    }
+                }) { IsBackground = true }.Start();
+            }
         }
 
         /// <summary>
@@ -471,6 +488,9 @@ namespace A2300
                 // DataDetailRow have other public properties, such as WaveList, that would
                 // otherwise become columns.
                 dgv_FileList.AutoGenerateColumns = false;
+                // Both grids only show data. Without a new-row line, adding to the bound lists
+                // never makes the grid add an empty item of its own (Mono's grid throws there).
+                dgv_FileList.AllowUserToAddRows = false;
                 dgv_FileList.Columns.Clear();
 
                 dgv_FileList.Columns.Add(new DataGridViewTextBoxColumn
@@ -491,6 +511,7 @@ namespace A2300
             if (dgv_DataDetail != null)
             {
                 dgv_DataDetail.AutoGenerateColumns = false;
+                dgv_DataDetail.AllowUserToAddRows = false;
                 dgv_DataDetail.Columns.Clear();
 
                 dgv_DataDetail.Columns.AddRange(new DataGridViewColumn[]
@@ -1712,7 +1733,7 @@ namespace A2300
             int min = (((b15 >> 2) & 0x07) * 10) + (b12 & 0x0F);
             int hour = ((b15 & 0x03) * 10) + ((b13 >> 4) & 0x0F);
             int day = (((b16 >> 6) & 0x03) * 10) + (b13 & 0x0F);
-            int month = (((b16 >> 4) & 0x01) * 10) + ((b14 >> 4) & 0x0F);
+            int month = (((b16 >> 5) & 0x01) * 10) + ((b14 >> 4) & 0x0F);
             int year = 2000 + ((((b16 >> 1) & 0x0F) * 10) + (b14 & 0x0F));
 
             // If any field is out of range, the row shows the time of decoding instead of a stored
@@ -3773,7 +3794,7 @@ namespace A2300
                 }
                 else if (physicalUnit == 2)
                 {
-                    physicalUnitName = isMetric ? "Disp. (m/s²)" : "Disp. (mil)";
+                    physicalUnitName = isMetric ? "Disp. (mm)" : "Disp. (mil)";
                 }
 
                 model.Axes.Add(new LinearAxis { Position = AxisPosition.Left, Title = physicalUnitName });
@@ -3848,7 +3869,7 @@ namespace A2300
                 }
                 else if (physicalUnit == 2)
                 {
-                    physicalUnitName = isMetric ? "Disp. (m/s²)" : "Disp. (mil)";
+                    physicalUnitName = isMetric ? "Disp. (mm)" : "Disp. (mil)";
                 }
 
                 model.Axes.Add(new LinearAxis { Position = AxisPosition.Left, Title = physicalUnitName });
@@ -4149,7 +4170,7 @@ namespace A2300
                 }
                 else if (physicalUnit == 2)
                 {
-                    physicalUnitName = isMetric ? "Disp. (m/s²)" : "Disp. (mil)";
+                    physicalUnitName = isMetric ? "Disp. (mm)" : "Disp. (mil)";
                 }
 
                 model.Axes.Add(new LinearAxis { Position = AxisPosition.Left, Title = physicalUnitName });
@@ -4289,7 +4310,7 @@ namespace A2300
                 }
                 else if (physicalUnit == 2)
                 {
-                    physicalUnitName = isMetric ? "Disp.(m/s²)" : "Disp.(mil)";
+                    physicalUnitName = isMetric ? "Disp.(mm)" : "Disp.(mil)";
                 }
 
                 model.Axes.Add(new LinearAxis { Position = AxisPosition.Left, Title = physicalUnitName });
