@@ -131,8 +131,7 @@ namespace VibrationMeter.Tests
             {
                 Ui.Click(form, "btn_Trend_Click");
                 var list = Ui.Get<DataGridView>(form, "dgv_FileList");
-                list.ClearSelection();
-                list.Rows[1].Selected = true;
+                list.CurrentCell = list.Rows[1].Cells[0];
                 Ui.Call(form, "Dgv_FileList_CellClick", list, new DataGridViewCellEventArgs(0, 1));
                 Assert.Equal(new[] { 0.08f, 0.08f }, Shown(form).Select(r => r.Value_D));
                 Assert.Equal("Trend - Acc. (m/s²)", Plot(form).Title);
