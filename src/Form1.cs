@@ -491,7 +491,8 @@ namespace A2300
                 // Both grids only show data. Without a new-row line, adding to the bound lists
                 // never makes the grid add an empty item of its own (Mono's grid throws there).
                 dgv_FileList.AllowUserToAddRows = false;
-                // A click on a point's cell selects its whole row, which Dgv_FileList_CellClick reads.
+                // A click on a point's cell selects its whole row, which Dgv_FileList_CellClick
+                // reads.
                 dgv_FileList.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
                 dgv_FileList.Columns.Clear();
 
