@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using A2300;
 using MeterStandIn;
@@ -76,14 +75,6 @@ namespace VibrationMeter.Tests
             {
                 throw e.InnerException;
             }
-        }
-
-        /// <summary>Runs an async method and pumps messages until its task ends.</summary>
-        public static T Await<T>(object target, string name, params object[] args)
-        {
-            var task = (Task<T>)Call(target, name, args);
-            Pump(() => task.IsCompleted, 60000);
-            return task.Result;
         }
 
         /// <summary>Clicks a handler (Form1's or another form's) with empty event data.</summary>

@@ -155,7 +155,7 @@ namespace MeterStandIn
         /// Builds a reply frame: HEAD, ADDR, command, data, 16-bit sum of ADDR, command and data
         /// (low byte first), TAIL.
         /// </summary>
-        public static byte[] Frame(byte cmd, IEnumerable<byte> data)
+        private static byte[] Frame(byte cmd, IEnumerable<byte> data)
         {
             var frame = new List<byte> { HEAD, ADDR, cmd };
             frame.AddRange(data);
