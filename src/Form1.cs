@@ -1809,9 +1809,8 @@ namespace A2300
             }
 
             // Original_* keep the decoded metric values, and ConvertUnits derives Value_* and the
-            // alarms from them. The Value_* copies start out metric whatever isMetric is at the
-            // moment.
-            return new DataDetailRow
+            // alarms from them in the units isMetric chooses at the moment.
+            var row = new DataDetailRow
             {
                 Index = 0, // 稍后设置
                 Para = para,
@@ -1829,6 +1828,8 @@ namespace A2300
                 Alarm_Stat = alarm_stat,
                 Time = time,
             };
+            row.ConvertUnits(isMetric);
+            return row;
         }
 
         /// <summary>

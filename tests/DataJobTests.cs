@@ -212,8 +212,20 @@ namespace VibrationMeter.Tests
                 Assert.Equal("Acc. (g)", Plot(form).Axes[1].Title);
                 Assert.InRange(((LineSeries)Plot(form).Series[0]).Points.Max(p => p.Y), 4.5, 5.5);
 
+                // A history file loaded while imperial is on shows imperial values too.
+                Ui.Call(form, "LoadDataFromBin", TestData.WriteHistory(Path.GetTempFileName()));
+                velocityRow = Points(form)[3].DataRow[0];
+                Assert.Equal(12.5f * 0.1019716f, velocityRow.Value_A);
+                Assert.Equal(3.2f * 0.0393701f, velocityRow.Value_V);
+                Assert.Equal(0.08f * 39.3701f, Points(form)[7].DataRow[0].Value_D);
+                alarm = new DataGridViewCellFormattingEventArgs(grid.Columns["col_Alarm1"].Index, 0, 0f, typeof(string), new DataGridViewCellStyle());
+                Ui.Call(form, "Dgv_DataDetail_CellFormatting", grid, alarm);
+                Assert.Equal("0.177(in/s)", alarm.Value);
+
                 Ui.Click(form, "btn_Unit_Click");
                 Assert.Equal("Unit(Metric)", Ui.Get<Button>(form, "btn_Unit").Text);
+                Assert.Equal(3.2f, velocityRow.Value_V);
+                Assert.Equal(4.5f, velocityRow.Alarm1);
                 Assert.Equal(12.5f, velocityRow.Value_A);
                 Assert.Equal("Acc.(m/s²)", grid.Columns["col_ValueA"].HeaderText);
             }
