@@ -1138,6 +1138,7 @@ namespace A2300
                     // therefore the lowest point number, not the first in device order.
                     dgv_FileList.Rows[0].Selected = true;
                     currentPoint = pointBindingList[0];
+                    UpdateColumnHeaders();
 
                     detailRows.Clear();
                     foreach (var row in currentPoint.DataRow)

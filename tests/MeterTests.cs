@@ -115,6 +115,22 @@ namespace VibrationMeter.Tests
                 Assert.Equal("No Point", Ui.NextBox(2));
                 Ui.Get<SerialPort>(form, "serialPort").Close();
             }
+
+            // Unit before any point is shown: the loaded rows and the headers are both imperial.
+            using (var line = Meter.Parse("point 3\nrecord 5.5 2.25 0.03 3 6 1 1 0 2026-09-29 07:07:07").Start())
+            using (var form = Ui.NewForm())
+            {
+                Ui.Click(form, "btn_Unit_Click");
+                Connect(form, line.PortName);
+                Ui.Click(form, "btn_LoadData_Click");
+                Assert.StartsWith("Fineshed！", Ui.NextBox(2, 60000));
+                var grid = Ui.Get<DataGridView>(form, "dgv_DataDetail");
+                Assert.Equal(new[] { "Acc.(g)", "Vel.(in/s)", "Disp.(mil)" }, new[] { "col_ValueA", "col_ValueV", "col_ValueD" }.Select(c => grid.Columns[c].HeaderText));
+                var row = Ui.Get<System.ComponentModel.BindingList<Form1.DataDetailRow>>(form, "detailRows")[0];
+                Assert.Equal(0.088583, row.Value_V, 5);
+                Ui.Get<SerialPort>(form, "serialPort").Close();
+                Ui.Click(form, "btn_Unit_Click");
+            }
         }
 
         /// <summary>
