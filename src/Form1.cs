@@ -744,13 +744,13 @@ namespace A2300
 
             byte[] frame = BuildFrame(cmd, data);
 
-            // Write runs on the caller's thread. This method contains no await, so it finishes
-            // synchronously. The calling thread, which is the UI thread for the button handlers,
-            // stays in the WaitOne below until the reply arrives or the timeout passes.
+            // Write runs on the caller's thread. The wait below runs on a thread-pool thread, so
+            // the UI thread, which calls this from the button handlers, keeps painting and
+            // handling input until the reply arrives or the timeout passes.
             serialPort.Write(frame, 0, frame.Length);
 
-            // 阻塞等待响应或超时
-            bool received = responseEvent.WaitOne(timeoutMs);
+            // 等待响应或超时
+            bool received = await Task.Run(() => responseEvent.WaitOne(timeoutMs));
 
             // All three conditions must hold: the event fired, the parser accepted a complete
             // frame, and that frame carries the expected command. A reply with another command
@@ -1051,6 +1051,9 @@ namespace A2300
                 MessageBox.Show("Connect");
                 return;
             }
+            // The button stays disabled until the meter has been read, so a second Load cannot
+            // send requests meanwhile.
+            btn_LoadData.Enabled = false;
             // 1. 清空之前的数据和图表
             allPointData.Clear();
             // All previous results are cleared first, so after this run the tables hold only
@@ -1086,6 +1089,7 @@ namespace A2300
                     MessageBox.Show("No Point");
                 }));
                 UpdateStatus("No Point");
+                btn_LoadData.Enabled = true;
                 return;
             }
 
@@ -1121,6 +1125,7 @@ namespace A2300
             }
 
             UpdateProgress(100, 100);
+            btn_LoadData.Enabled = true;
 
             // 4. 采集完成
             this.Invoke(new Action(() =>
@@ -1146,13 +1151,8 @@ namespace A2300
                         detailRows.Add(row);
                     }
 
-                    // 使用Task.Run在后台绘制图表
-                    Task.Run(() =>
-                    {
-                        // This runs on a thread-pool thread and is not awaited, so the handler
-                        // finishes first.
-                        DoWaveAndFFT(currentPoint);
-                    });
+                    // 在界面线程绘制图表
+                    DoWaveAndFFT(currentPoint);
                 }
             }));
         }
@@ -1261,7 +1261,7 @@ namespace A2300
                     pointData.ValueNum = (byte)collectedValues;
 
                     // 更新进度条
-                    UpdateProgress(collectedValues, vcnt);
+                    UpdateProgress(frame, vcnt);
                 }
 
                 // A point whose value frames all failed gets no wave requests.
@@ -1328,12 +1328,13 @@ namespace A2300
                     }
                 })));
 
-                // 异步绘制图表
-                Task.Run(() =>
+                // 在界面线程绘制图表
+                this.Invoke(new Action(() =>
                 {
-                    // This is not awaited, so the next point is collected while this one draws.
+                    // The charts and the plot view belong to the UI thread, so this point is
+                    // drawn there before the next point is collected.
                     DoWaveAndFFT(pointData);
-                });
+                }));
                 return true;
 
             }
@@ -1744,7 +1745,7 @@ namespace A2300
             // time.
             if (year < 2000 || year > 2099 ||
                 month < 1 || month > 12 ||
-                day < 1 || day > 31 ||
+                day < 1 || day > DateTime.DaysInMonth(year, month) ||
                 hour < 0 || hour > 23 ||
                 min < 0 || min > 59 ||
                 sec < 0 || sec > 59)
@@ -2124,7 +2125,7 @@ namespace A2300
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private async void Dgv_FileList_CellClick(object sender, DataGridViewCellEventArgs e)
+        private void Dgv_FileList_CellClick(object sender, DataGridViewCellEventArgs e)
         {
             // 防止点击表头导致的异常
             if (dgv_FileList?.SelectedRows == null || dgv_FileList.SelectedRows.Count == 0)
@@ -2160,16 +2161,11 @@ namespace A2300
                 plotView1.Refresh();
             }
 
-            // 异步绘制图表
+            // 在界面线程绘制图表
             if (currentPoint != null)
             {
-                // The point is captured so that a later click changing currentPoint does not
-                // change which point this task draws.
-                var pointToDraw = currentPoint;
-                await Task.Run(() =>
-                {
-                    DoWaveAndFFT(pointToDraw);
-                });
+                // The charts are drawn here, on the UI thread, before the handler returns.
+                DoWaveAndFFT(currentPoint);
             }
         }
 
@@ -2803,8 +2799,8 @@ namespace A2300
                             detailRows.Add(row);
                         }
 
-                        // The charts are drawn synchronously here, on the caller's thread, unlike
-                        // the Task.Run used after Load.
+                        // The charts are drawn synchronously here, on the caller's thread, as after
+                        // Load.
                         DoWaveAndFFT(currentPoint);
                     }
                 }
@@ -3354,11 +3350,11 @@ namespace A2300
                         ws.Cells.AutoFitColumns();
 
                         // 生成图片
-                        string trendPng = Path.GetTempFileName() + ".png";
+                        string trendPng = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
                         // Each chart is rendered to its own temporary PNG, inserted, and deleted
                         // after SaveAs has written the workbook.
-                        string wavePng = Path.GetTempFileName() + ".png";
-                        string spectrumPng = Path.GetTempFileName() + ".png";
+                        string wavePng = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+                        string spectrumPng = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
 
                         var trendModel = CreateTrendModel(data, isMetric);
                         var waveModel = CreateWaveformModel(data, isMetric);
@@ -3505,9 +3501,9 @@ namespace A2300
                     ws.Cells.AutoFitColumns();
 
                     // ========== 生成图表 ==========
-                    string trendPng = Path.GetTempFileName() + ".png";
-                    string wavePng = Path.GetTempFileName() + ".png";
-                    string spectrumPng = Path.GetTempFileName() + ".png";
+                    string trendPng = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+                    string wavePng = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
+                    string spectrumPng = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
 
                     var trendModel = CreateTrendModel(data, isMetric);
                     var waveModel = CreateWaveformModel(data, isMetric);
@@ -4111,7 +4107,7 @@ namespace A2300
                 model.Series.Add(series);
 
                 // Each call gets a fresh temporary path, and the caller deletes the PNG.
-                string path = Path.GetTempFileName() + ".png";
+                string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
                 ExportToPng(model, path, 800, 500);
                 return path;
             }
@@ -4217,7 +4213,7 @@ namespace A2300
 
                 model.Series.Add(series);
 
-                string path = Path.GetTempFileName() + ".png";
+                string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
                 ExportToPng(model, path, 800, 500);
                 return path;
             }
@@ -4325,7 +4321,7 @@ namespace A2300
                     series.Points.Add(new DataPoint(freq[i], amps[i]));
                 model.Series.Add(series);
 
-                string path = Path.GetTempFileName() + ".png";
+                string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
                 ExportToPng(model, path, 800, 500);
                 return path;
             }

@@ -53,7 +53,7 @@ namespace A2300
                         // Names that don't match fall back to the file's last write time so they
                         // can still be sorted with the rest.
                         DateTime lastWriteTime = File.GetLastWriteTime(filePath);
-                        historyItems.Add(new HistoryItem { FilePath = filePath, SaveTime = lastWriteTime });
+                        historyItems.Add(new HistoryItem { FilePath = filePath, FileName = fileName, SaveTime = lastWriteTime });
                     }
                 }
                 catch

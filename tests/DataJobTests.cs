@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using A2300;
 using MeterStandIn;
@@ -140,6 +141,16 @@ namespace VibrationMeter.Tests
 
                 Ui.Call(form, "Dgv_FileList_CellClick", list, new DataGridViewCellEventArgs(0, -1));
                 Assert.Equal(7, Ui.Get<Form1.PointData>(form, "currentPoint").PointNum);
+
+                // In the wave view the new wave is shown from the window's own thread.
+                var threads = new List<int>();
+                Ui.Get<PlotView>(form, "plotView1").Invalidated += (s, e) => threads.Add(Thread.CurrentThread.ManagedThreadId);
+                Ui.Click(form, "btn_WAVE_Click");
+                list.CurrentCell = list.Rows[0].Cells[0];
+                Ui.Call(form, "Dgv_FileList_CellClick", list, new DataGridViewCellEventArgs(0, 0));
+                Assert.True(Ui.Pump(() => threads.Count >= 2));
+                Assert.Equal("Acc. (m/s²)", Plot(form).Axes[1].Title);
+                Assert.All(threads, t => Assert.Equal(Thread.CurrentThread.ManagedThreadId, t));
             }
         }
 

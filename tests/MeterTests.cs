@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO.Ports;
 using System.Linq;
@@ -57,7 +58,10 @@ namespace VibrationMeter.Tests
             using (var line = VirtualLine.Open(null))
             using (var form = Ui.NewForm())
             {
+                // The click returns while the handshake waits, so the window keeps working.
+                var clock = Stopwatch.StartNew();
                 Connect(form, line.PortName);
+                Assert.InRange(clock.ElapsedMilliseconds, 0, 1000);
                 Assert.Equal("Connect Failed", Ui.NextBox(1, 40000));
                 Assert.False(Ui.Get<SerialPort>(form, "serialPort").IsOpen);
                 Assert.Equal("Connect", Ui.Get<Button>(form, "btn_OpenClose").Text);
@@ -76,8 +80,11 @@ namespace VibrationMeter.Tests
                 Assert.Equal("Connect", Ui.NextBox(1));
 
                 Connect(form, line.PortName);
+                Assert.Equal("Connected！", Ui.NextBox(2));
                 Ui.Click(form, "btn_LoadData_Click");
+                Assert.False(Ui.Get<Button>(form, "btn_LoadData").Enabled);
                 Assert.Equal("Fineshed！\n Success: 2 Point\n Fail: 0 Point", Ui.NextBox(3, 60000));
+                Assert.True(Ui.Get<Button>(form, "btn_LoadData").Enabled);
                 Assert.Equal("Fineshed！ 2/2 Point", Ui.Get<Label>(form, "statusLabel").Text);
 
                 var points = Ui.Get<System.ComponentModel.BindingList<Form1.PointData>>(form, "pointBindingList");
@@ -111,6 +118,7 @@ namespace VibrationMeter.Tests
             using (var form = Ui.NewForm())
             {
                 Connect(form, line.PortName);
+                Assert.Equal("Connected！", Ui.NextBox(1));
                 Ui.Click(form, "btn_LoadData_Click");
                 Assert.Equal("No Point", Ui.NextBox(2));
                 Ui.Get<SerialPort>(form, "serialPort").Close();
@@ -122,6 +130,7 @@ namespace VibrationMeter.Tests
             {
                 Ui.Click(form, "btn_Unit_Click");
                 Connect(form, line.PortName);
+                Assert.Equal("Connected！", Ui.NextBox(1));
                 Ui.Click(form, "btn_LoadData_Click");
                 Assert.StartsWith("Fineshed！", Ui.NextBox(2, 60000));
                 var grid = Ui.Get<DataGridView>(form, "dgv_DataDetail");

@@ -21,8 +21,7 @@ namespace OxyPlot.WindowsForms
         }
 
         /// <summary>
-        /// The model shown. It may be set from any thread; the redraw always happens on the UI
-        /// thread.
+        /// The model shown. Like any control's property, it is set on the UI thread.
         /// </summary>
         public PlotModel Model
         {
@@ -34,17 +33,7 @@ namespace OxyPlot.WindowsForms
             set
             {
                 model = value;
-                if (InvokeRequired)
-                {
-                    if (IsHandleCreated)
-                    {
-                        BeginInvoke(new Action(Invalidate));
-                    }
-                }
-                else
-                {
-                    Invalidate();
-                }
+                Invalidate();
             }
         }
 
