@@ -1,6 +1,5 @@
 // Stand-in for OxyPlot.WindowsForms (not served here): a control that draws its PlotModel with
 // System.Drawing. Only the members that the program calls; no panning, zooming or tracker.
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 
