@@ -1969,10 +1969,10 @@ namespace A2300
                         int pos1 = (bufferTail + i) % BufferSize;
                         int pos2 = (pos1 + 1) % BufferSize;
 
-                        // The start marker is HEAD followed by ADDR, written here as literals.
+                        // The start marker is HEAD followed by ADDR.
                         // Bytes before the match stay in the buffer for now. They are removed only
                         // when tail is moved past an accepted frame or a rejected start.
-                        if (ringBuffer[pos1] == 0xF2 && ringBuffer[pos2] == 0x93)
+                        if (ringBuffer[pos1] == HEAD && ringBuffer[pos2] == ADDR)
                         {
                             startPos = pos1;
                             break;
@@ -2002,22 +2002,22 @@ namespace A2300
 
                     // 计算该帧的预期长度
                     int expectedLen = 0;
-                    bool hasLenField = false;
+                    bool frameComplete = false;
 
                     // Fixed reply lengths. Connect is HEAD ADDR cmd, 2 data bytes, 2 checksum
                     // bytes and TAIL, which is 8 bytes. Point info has the same shape with 3 data
                     // bytes, which is 9 bytes.
-                    if (cmd == 0x02) // RESP_CONNECT
+                    if (cmd == RESP_CONNECT)
                     {
                         expectedLen = 8;
-                        hasLenField = (remaining >= expectedLen);
+                        frameComplete = (remaining >= expectedLen);
                     }
-                    else if (cmd == 0x08) // RESP_POINT_INFO
+                    else if (cmd == RESP_POINT_INFO)
                     {
                         expectedLen = 9;
-                        hasLenField = (remaining >= expectedLen);
+                        frameComplete = (remaining >= expectedLen);
                     }
-                    else if (cmd == 0x06) // RESP_POINT_LIST
+                    else if (cmd == RESP_POINT_LIST)
                     {
                         // 需要读取长度字段
                         if (remaining < 4)
@@ -2033,9 +2033,9 @@ namespace A2300
 
                         // 完整长度: 帧头3 + 个数1 + 测点号 + 校验2 + 帧尾1
                         expectedLen = 4 + pointCount + 2 + 1;
-                        hasLenField = (remaining >= expectedLen) && (expectedLen <= 1024);
+                        frameComplete = (remaining >= expectedLen) && (expectedLen <= 1024);
                     }
-                    else if (cmd == 0x0A || cmd == 0x0C)
+                    else if (cmd == RESP_VALUE || cmd == RESP_WAVE)
                     {
                         // RESP_VALUE 或 RESP_WAVE
                         if (remaining < 6)
@@ -2051,7 +2051,7 @@ namespace A2300
                         byte frameLen = ringBuffer[posLen];
 
                         expectedLen = 6 + frameLen + 2 + 1;
-                        hasLenField = (remaining >= expectedLen) && (expectedLen <= 4096);
+                        frameComplete = (remaining >= expectedLen) && (expectedLen <= 4096);
                     }
                     else
                     {
@@ -2064,7 +2064,7 @@ namespace A2300
                     }
 
                     // 检查是否收到完整的帧
-                    if (!hasLenField)
+                    if (!frameComplete)
                     {
                         // 完整帧还没到达，等待更多数据
                         return;
@@ -2080,7 +2080,7 @@ namespace A2300
                     }
 
                     // 验证帧尾
-                    if (completeFrame[expectedLen - 1] != 0xF3)
+                    if (completeFrame[expectedLen - 1] != TAIL)
                     {
                         // 帧格式不对，跳过这个帧头
                         bufferTail = (startPos + 1) % BufferSize;
