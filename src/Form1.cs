@@ -298,8 +298,7 @@ namespace A2300
         /// <summary>
         /// Metric-to-imperial factors: 1/9.80665 for m/s² to g, 1/25.4 for mm/s to in/s, and
         /// 1000/25.4 for mm to mil, since a mil is 0.001 in. Example: 25.4 mm × 39.3701 ≈ 1000 mil.
-        /// ConvertUnits repeats these factors as float literals, so both places must change
-        /// together.
+        /// ConvertUnits applies them as floats.
         /// </summary>
         private const double MMS_TO_IPS = 0.0393701;
         private const double MM_TO_MIL = 39.3701;
@@ -1660,7 +1659,7 @@ namespace A2300
             List<double> samples = new List<double>();
 
             const double MAX_UNIT = 0.00030517578125;      // 10 / 32768
-            const double MAX_PHYS = 98.06649999999999;     // 10g = 98.067 m/s²
+            const double MAX_PHYS = 10 * G_TO_MPS2;     // 10g = 98.067 m/s²
             double scale = MAX_UNIT * MAX_PHYS;
 
             for (int i = 1; i < pointData.WaveList.Count && samples.Count < 2048; i++)
@@ -3047,12 +3046,12 @@ namespace A2300
                 else
                 {
                     // 切换到英制：根据参数类型转换
-                    Value_A = Original_A * 0.1019716f;  // m/s² → g
+                    Value_A = Original_A * (float)MPS2_TO_G;  // m/s² → g
                     // All three values are converted regardless of Para. Examples: 10 m/s² ×
                     // 0.1019716 ≈ 1.0197 g; 5 mm/s × 0.0393701 ≈ 0.19685 in/s; 0.1 mm × 39.3701 ≈
                     // 3.937 mil.
-                    Value_V = Original_V * 0.0393701f;  // mm/s → in/s
-                    Value_D = Original_D * 39.3701f;    // mm → mil
+                    Value_V = Original_V * (float)MMS_TO_IPS;  // mm/s → in/s
+                    Value_D = Original_D * (float)MM_TO_MIL;    // mm → mil
                 }
 
                 // 转换报警值
@@ -3071,18 +3070,18 @@ namespace A2300
                         // picked by Para, applies to both limits.
                         case 0: // 加速度：m/s² → g
                             // 1 m/s² = 0.1019716 g
-                            Alarm1 = Original_Alarm1 * 0.1019716f;
-                            Alarm2 = Original_Alarm2 * 0.1019716f;
+                            Alarm1 = Original_Alarm1 * (float)MPS2_TO_G;
+                            Alarm2 = Original_Alarm2 * (float)MPS2_TO_G;
                             break;
                         case 1: // 速度：mm/s → in/s
                             // 1 mm/s = 0.0393701 in/s
-                            Alarm1 = Original_Alarm1 * 0.0393701f;
-                            Alarm2 = Original_Alarm2 * 0.0393701f;
+                            Alarm1 = Original_Alarm1 * (float)MMS_TO_IPS;
+                            Alarm2 = Original_Alarm2 * (float)MMS_TO_IPS;
                             break;
                         case 2: // 位移：mm → mil
                             // 1 mm = 39.3701 mil
-                            Alarm1 = Original_Alarm1 * 39.3701f;
-                            Alarm2 = Original_Alarm2 * 39.3701f;
+                            Alarm1 = Original_Alarm1 * (float)MM_TO_MIL;
+                            Alarm2 = Original_Alarm2 * (float)MM_TO_MIL;
                             break;
                         // Para 3, which the two-bit field allows, keeps the metric limits.
                         default:
