@@ -1018,9 +1018,9 @@ namespace A2300
                         MessageBox.Show("Connect Failed");
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    MessageBox.Show($"Connect Failed: Keep-alive timeout reached!");
+                    MessageBox.Show("Connect Failed: Keep-alive timeout reached!");
                     btn_OpenClose.Text = "Connect";
                     btn_OpenClose.BackColor = Color.Empty;
                     UpdateStatus("Connect Failed");
@@ -1176,13 +1176,9 @@ namespace A2300
                 }
 
                 // 缓存当前测点的vcnt和fcnt
-                int vCnt = valuesCount;
-                int fCnt = waveSegments;
-
-                // The counts are also kept in fields. The wave loop below runs up to fcnt, and the
-                // value progress divides by vcnt.
-                vcnt = vCnt;
-                fcnt = fCnt;
+                // The wave loop below runs up to fcnt, and the value progress divides by vcnt.
+                vcnt = valuesCount;
+                fcnt = waveSegments;
 
                 // 创建PointData对象
                 PointData pointData = new PointData
@@ -1196,9 +1192,9 @@ namespace A2300
 
                 // 采集数值数据
                 int collectedValues = 0;
-                // Frames 1 to vCnt are requested in order. A missing or short frame is skipped
-                // without a retry, and later frames still follow.
-                for (int frame = 1; frame <= vCnt; frame++)
+                // Frames 1 to valuesCount are requested in order. A missing or short frame is
+                // skipped without a retry, and later frames still follow.
+                for (int frame = 1; frame <= valuesCount; frame++)
                 {
                     // 读取每一帧数值
                     byte[] valueResp = await GetValueFrame(pointNo, (byte)frame);
@@ -1317,7 +1313,7 @@ namespace A2300
 
                 // The list is rebuilt in sorted order after every point, so it grows while Load
                 // runs.
-                this.Invoke((new Action(() =>
+                this.Invoke(new Action(() =>
                 {
                     // 刷新到绑定列表
                     pointBindingList.Clear();
@@ -1325,7 +1321,7 @@ namespace A2300
                     {
                         pointBindingList.Add(p);
                     }
-                })));
+                }));
 
                 // 在界面线程绘制图表
                 this.Invoke(new Action(() =>
@@ -1337,7 +1333,7 @@ namespace A2300
                 return true;
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Any exception fails only this point. It is not stored, and Load moves on.
                 return false;
@@ -1938,7 +1934,7 @@ namespace A2300
                 // 处理缓冲区中的完整帧
                 ProcessBufferData();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // 静默处理异常，避免中断接收
             }
@@ -2581,7 +2577,7 @@ namespace A2300
             {
                 // 保存数据
                 SaveDataToBin(fullPath);
-                MessageBox.Show($"Save Success！");
+                MessageBox.Show("Save Success！");
             }
             catch (Exception ex)
             {
@@ -2609,7 +2605,7 @@ namespace A2300
                     // point count.
                     writer.Write((byte)1);    // 版本号
                     writer.Write(DateTime.Now.ToBinary()); // 保存时间
-                    writer.Write((int)allPointData.Count); //测点总数
+                    writer.Write(allPointData.Count); //测点总数
 
                     // 遍历所有测点数据
                     foreach (var point in allPointData)
@@ -2625,8 +2621,8 @@ namespace A2300
                         // The count comes from DataRow but the bytes come from RawValueBytes.
                         // LoadDataFromBin reads count × 28 bytes, so both lists must keep the same
                         // length. CollectPoint and LoadDataFromBin add to both together.
-                        writer.Write((int)pointData.DataRow.Count); // 该测点检测数据条数
-                        writer.Write((int)pointData.WaveList.Count); // 波形数据段数
+                        writer.Write(pointData.DataRow.Count); // 该测点检测数据条数
+                        writer.Write(pointData.WaveList.Count); // 波形数据段数
 
                         // 存储原始测值
                         foreach (var rawBytes in pointData.RawValueBytes)
@@ -3228,8 +3224,7 @@ namespace A2300
                     frequencyAxis[i] = i * samplingRate / fftSize;
 
                     // 计算幅值：复数模 × 窗口补偿系数
-                    double normalized = signal[i].Magnitude * scaleFactor;
-                    amplitudeSpectrum[i] = normalized;
+                    amplitudeSpectrum[i] = signal[i].Magnitude * scaleFactor;
                 }
 
                 return (frequencyAxis, amplitudeSpectrum);
@@ -3999,7 +3994,7 @@ namespace A2300
 
                         successCount++;
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                         // 避免中断，继续处理其他测点
                         continue;

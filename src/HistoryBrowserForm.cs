@@ -44,7 +44,7 @@ namespace A2300
                     DateTime saveTime;
                     // Names are expected as "Data" plus yyyyMMdd_HHmmss; every "Data" in the name
                     // is removed before an exact parse with the current culture.
-                    if (DateTime.TryParseExact(Path.GetFileNameWithoutExtension(filePath).Replace("Data", ""), "yyyyMMdd_HHmmss", null, DateTimeStyles.None, out saveTime))
+                    if (DateTime.TryParseExact(fileName.Replace("Data", ""), "yyyyMMdd_HHmmss", null, DateTimeStyles.None, out saveTime))
                     {
                         historyItems.Add(new HistoryItem { FilePath = filePath, FileName = fileName, SaveTime = saveTime });
                     }
