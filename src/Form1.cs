@@ -2393,24 +2393,24 @@ namespace A2300
                     return;
 
                 // 选择保存文件
-                using (SaveFileDialog fbd = new SaveFileDialog())
+                using (SaveFileDialog saveDialog = new SaveFileDialog())
                 {
-                    fbd.Filter = "Word|*.doc";
-                    fbd.Title = "Save Word";
-                    fbd.FileName = $"Point{currentPoint.PointNum}";
+                    saveDialog.Filter = "Word|*.doc";
+                    saveDialog.Title = "Save Word";
+                    saveDialog.FileName = $"Point{currentPoint.PointNum}";
 
-                    if (fbd.ShowDialog() != DialogResult.OK)
+                    if (saveDialog.ShowDialog() != DialogResult.OK)
                         return;
 
                     // 给文件名加上时间戳
-                    string savePath = Path.GetFileNameWithoutExtension(fbd.FileName);
+                    string baseName = Path.GetFileNameWithoutExtension(saveDialog.FileName);
                     string timeStamp = DateTime.Now.ToString("yyyyMMdd_HHmmss");
                     // The chosen name gets a yyyyMMdd_HHmmss suffix, and the file picked in the
                     // dialog is not itself written. Example: Point3 becomes Point3_<stamp>.doc in
                     // the same folder.
-                    string newFileName = $"{savePath}_{timeStamp}.doc";
+                    string newFileName = $"{baseName}_{timeStamp}.doc";
                     string fullPath = Path.Combine(
-                        Path.GetDirectoryName(fbd.FileName),
+                        Path.GetDirectoryName(saveDialog.FileName),
                         newFileName
                     );
 
@@ -2486,22 +2486,22 @@ namespace A2300
                     return;  
 
                 // 选择保存文件
-                using (SaveFileDialog fbd = new SaveFileDialog())
+                using (SaveFileDialog saveDialog = new SaveFileDialog())
                 {
-                    fbd.Filter = "EXCEL|*.xlsx";
-                    fbd.Title = "Save EXCEL";
-                    fbd.FileName = $"Point{currentPoint.PointNum}";
+                    saveDialog.Filter = "EXCEL|*.xlsx";
+                    saveDialog.Title = "Save EXCEL";
+                    saveDialog.FileName = $"Point{currentPoint.PointNum}";
                     
 
-                    if (fbd.ShowDialog() != DialogResult.OK)
+                    if (saveDialog.ShowDialog() != DialogResult.OK)
                         return;
 
                     // 给文件名加上时间戳
-                    string savePath = Path.GetFileNameWithoutExtension(fbd.FileName);
+                    string baseName = Path.GetFileNameWithoutExtension(saveDialog.FileName);
                     string timeStamp = DateTime.Now.ToString("yyyyMMdd_HHmmss");
-                    string newFileName = $"{savePath}_{timeStamp}.xlsx";
+                    string newFileName = $"{baseName}_{timeStamp}.xlsx";
                     string fullPath = Path.Combine(
-                        Path.GetDirectoryName(fbd.FileName),
+                        Path.GetDirectoryName(saveDialog.FileName),
                         newFileName
                     );
 
@@ -2522,7 +2522,6 @@ namespace A2300
                         await Task.Run(() =>
                         {
                             var exporter = new DataExporter();
-                            // folderPath receives the full file path built above.
                             exporter.ExportSingleToExcel(
                                 currentPoint,      // 当前测点
                                 fullPath,          // 完整保存路径
@@ -3393,7 +3392,7 @@ namespace A2300
             /// 导出单个测点数据为Excel文件，包含信息表格、数据表和图表
             /// </summary>
             /// <param name="data">测点数据</param>
-            /// <param name="folderPath">导出文件路径</param>
+            /// <param name="filePath">导出文件路径</param>
             /// <param name="company">公司名称</param>
             /// <param name="device">设备名称</param>
             /// <param name="testPoint">测点名称</param>
@@ -3401,11 +3400,9 @@ namespace A2300
             /// <param name="remark">备注信息</param>
             /// <param name="isMetric">是否使用公制单位</param>
             /// <param name="progress">进度回调（0-100%）</param>
-            public void ExportSingleToExcel(PointData data, string folderPath, string company, string device, string testPoint, string operatorName, string remark, bool isMetric,
+            public void ExportSingleToExcel(PointData data, string filePath, string company, string device, string testPoint, string operatorName, string remark, bool isMetric,
                 IProgress<int> progress = null)
             {
-                string filePath = folderPath;
-                // folderPath is passed on as the full target file path.
                 GenerateExcelReport(data, filePath, company, device, testPoint, operatorName, remark, isMetric);
 
                 if (progress != null)
@@ -3537,23 +3534,22 @@ namespace A2300
             /// 导出单个测点数据为Word文档，包含数据表格、基本信息和图表
             /// </summary>
             /// <param name="data">测点数据</param>
-            /// <param name="folderPath">导出文件路径</param>
+            /// <param name="filePath">导出文件路径</param>
             /// <param name="company">公司名称</param>
             /// <param name="device">设备名称</param>
             /// <param name="testPoint">测点名称</param>
             /// <param name="operatorName">操作人</param>
             /// <param name="remark">备注信息</param>
             /// <param name="progress">进度回调（0-100%）</param>
-            public void ExportSingleToWord(PointData data, string folderPath, string company, string device, string testPoint, string operatorName, string remark,
+            public void ExportSingleToWord(PointData data, string filePath, string company, string device, string testPoint, string operatorName, string remark,
                 IProgress<int> progress = null)
             {
-                if (folderPath == null)
-                    folderPath = Application.StartupPath;
+                if (filePath == null)
+                    filePath = Application.StartupPath;
 
 
-                // isMetric here is Form1's static field, read when the export runs. folderPath is
-                // used as the full file path.
-                GenerateWordReport(data.PointNum, data, folderPath, company, device, testPoint, operatorName, remark, isMetric);
+                // isMetric here is Form1's static field, read when the export runs.
+                GenerateWordReport(data.PointNum, data, filePath, company, device, testPoint, operatorName, remark, isMetric);
 
                 if (progress != null)
                 {
