@@ -81,7 +81,7 @@ namespace A2300
             Close();
         }
 
-        private void btn_Delete_Click_1(object sender, EventArgs e)
+        private void btn_Delete_Click(object sender, EventArgs e)
         {
             if (lstHistory.SelectedItem == null)
             {
@@ -159,7 +159,7 @@ namespace A2300
             btn_Delete.TabIndex = 2;
             btn_Delete.Text = "Delete";
             btn_Delete.UseVisualStyleBackColor = true;
-            btn_Delete.Click += new EventHandler(btn_Delete_Click_1);
+            btn_Delete.Click += new EventHandler(btn_Delete_Click);
             // 
             // btn_Cancel
             // 

@@ -76,7 +76,7 @@ namespace VibrationMeter.Tests
             {
                 browser.Show();
                 Ui.Click(browser, "btn_Load_Click");
-                Ui.Click(browser, "btn_Delete_Click_1");
+                Ui.Click(browser, "btn_Delete_Click");
                 Assert.Equal(new[] { "Select history data first！", "Select data to delete！" }, Ui.Boxes);
                 Ui.Click(browser, "btn_Cancel_Click");
                 Assert.Equal(DialogResult.Cancel, browser.DialogResult);
@@ -118,7 +118,7 @@ namespace VibrationMeter.Tests
                 var list = Ui.Get<ListBox>(browser, "lstHistory");
                 list.SelectedIndex = 2;
                 Ui.BoxAnswer = DialogResult.Yes;
-                Ui.Click(browser, "btn_Delete_Click_1");
+                Ui.Click(browser, "btn_Delete_Click");
                 Assert.StartsWith("Delete selected data？", Ui.NextBox(1));
                 Assert.False(File.Exists(older));
                 Assert.Equal(2, list.Items.Count);
