@@ -2085,7 +2085,7 @@ namespace A2300
                         continue;
                     }
 
-                    // 阶段：解析帧数据段（第4~N字节）
+                    // 解析帧数据段（第4~N字节）
 
                     int dataStart = 3; //从索引3开始才是真正的数据
                     // The data is everything between the 3-byte head and the 3-byte end, i.e.
@@ -3241,7 +3241,7 @@ namespace A2300
 
             /// <summary>
             /// 导出所有测点数据为CSV格式
-            /// [原因]: 为了批量导出多个测点数据，同时保留时间序列和主参数信息
+            /// 为了批量导出多个测点数据，同时保留时间序列和主参数信息
             /// </summary>
             /// <param name="allPointData">全局测点数据字典（key: 测点ID, value: PointData）</param>
             /// <param name="folderPath">导出文件夹路径（可选，默认当前目录）</param>
@@ -3291,7 +3291,7 @@ namespace A2300
 
             /// <summary>
             /// 导出所有测点数据为Excel文件，包含数据表格、趋势图、波形图和频谱图
-            /// [原因]: 为了方便用户查看整体测点数据并生成图表报告
+            /// 为了方便用户查看整体测点数据并生成图表报告
             /// </summary>
             /// <param name="allPointData">全局测点数据字典</param>
             /// <param name="folderPath">导出文件夹路径（必填）</param>
